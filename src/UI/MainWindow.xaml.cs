@@ -1,0 +1,62 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+using System.Windows.Media.Animation;
+
+namespace MobileScanner.Host.App.UI
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+
+            this.Title = "Mobile Scanner Host V" + typeof(IScanReceiver).Assembly.GetName().Version.ToString();
+
+            UpdateButton.Click += UpdateButton_Click;
+
+            QRImage.Port = ScanReceiverServiceHost.Instance.Port;              
+
+            UpdateUI();
+        }
+
+        private void UpdateUI()
+        {
+            PortText.Text = ScanReceiverServiceHost.Instance.Port.ToString();
+            ToLowerCaseCheckBox.IsChecked = ScanReceiverServiceHost.Instance.LowerCase;
+            ToUpperCaseCheckBox.IsChecked = ScanReceiverServiceHost.Instance.UpperCase;
+            AppendEnterCheckBox.IsChecked = ScanReceiverServiceHost.Instance.AppendEnter;
+        }
+
+        private void UpdateButton_Click(object sender, RoutedEventArgs e)
+        {
+            if (ToLowerCaseCheckBox.IsChecked == true && ToUpperCaseCheckBox.IsChecked == true)
+            {
+                MessageBox.Show("To Lower Case and To Upper Case cannot set at same time!");
+
+                return;
+            }
+
+            ScanReceiverServiceHost.Instance.Port = int.Parse(PortText.Text);
+            ScanReceiverServiceHost.Instance.LowerCase = ToLowerCaseCheckBox.IsChecked.Value;
+            ScanReceiverServiceHost.Instance.UpperCase = ToUpperCaseCheckBox.IsChecked.Value;
+            ScanReceiverServiceHost.Instance.AppendEnter = AppendEnterCheckBox.IsChecked.Value;
+
+            if (ScanReceiverServiceHost.Instance.IsRunning)
+            {
+                ScanReceiverServiceHost.Instance.Stop();
+                ScanReceiverServiceHost.Instance.Start();
+            }
+        }
+
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            //close to tray
+            e.Cancel = true;
+            this.Hide();
+        }
+    }
+}
