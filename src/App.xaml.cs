@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using MobileScanner.Host.App.UI;
 
 namespace MobileScanner.Host.App
@@ -32,6 +32,8 @@ namespace MobileScanner.Host.App
 
             if (taskIcon != null)
             {
+                taskIcon.ForceCreate(false);
+
                 ((TrayToolTipControl)taskIcon.TrayToolTip).Port = ScanReceiverServiceHost.Instance.Port;
 
                 //link to event
