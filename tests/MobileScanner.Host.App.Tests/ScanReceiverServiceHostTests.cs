@@ -67,6 +67,7 @@ namespace MobileScanner.Host.App.Tests
             try
             {
                 Assert.True(host.IsRunning);
+                Send(8880, "");
                 host.Stop();
                 Assert.False(host.IsRunning);
                 Assert.Throws<WebException>(() => Send(8880, ""));
