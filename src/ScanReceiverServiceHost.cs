@@ -75,7 +75,18 @@ namespace MobileScanner.Host.App
             {
                 if (host.State == CommunicationState.Closed ||
                     host.State == CommunicationState.Created)
-                    host.Open();
+                {
+                    try
+                    {
+                        host.Open();
+                    }
+                    catch (Exception ex)
+                    {
+                        host.Abort();
+                        Logger.Instance.Log(string.Format("Start Host failed: {0} {1}", baseAddress.ToString(), ex.Message));
+                        return;
+                    }
+                }
             }
 
             Logger.Instance.Log(string.Format("Start Host: {0}", baseAddress.ToString()));

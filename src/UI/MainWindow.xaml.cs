@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Animation;
+using H.NotifyIcon;
 
 namespace MobileScanner.Host.App.UI
 {
@@ -40,10 +41,21 @@ namespace MobileScanner.Host.App.UI
                 return;
             }
 
-            ScanReceiverServiceHost.Instance.Port = int.Parse(PortText.Text);
+            int port;
+            if (!int.TryParse(PortText.Text, out port) || port <= 0 || port > 65535)
+            {
+                MessageBox.Show("Port must be a number from 1 to 65535!");
+
+                return;
+            }
+
+            ScanReceiverServiceHost.Instance.Port = port;
             ScanReceiverServiceHost.Instance.LowerCase = ToLowerCaseCheckBox.IsChecked.Value;
             ScanReceiverServiceHost.Instance.UpperCase = ToUpperCaseCheckBox.IsChecked.Value;
             ScanReceiverServiceHost.Instance.AppendEnter = AppendEnterCheckBox.IsChecked.Value;
+
+            QRImage.Port = port;
+            ((TrayToolTipControl)((TaskbarIcon)Application.Current.FindResource("TaskNotifyIcon")).TrayToolTip).Port = port;
 
             if (ScanReceiverServiceHost.Instance.IsRunning)
             {

@@ -8,7 +8,18 @@ namespace MobileScanner.Host.App.UI
 
     public partial class TrayToolTipControl : UserControl
     {
-        public int Port { get; set; }
+        private int port;
+
+        public int Port
+        {
+            get { return port; }
+            set
+            {
+                port = value;
+                QRImage.Source = null;
+                if (IsLoaded) TrayToolTipControl_Loaded(this, null);
+            }
+        }
 
         public TrayToolTipControl()
         {

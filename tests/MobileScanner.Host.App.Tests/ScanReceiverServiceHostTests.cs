@@ -77,6 +77,20 @@ namespace MobileScanner.Host.App.Tests
                 Assert.True(host.IsRunning);
                 Send(8881, "");
                 Assert.Throws<WebException>(() => Send(8880, ""));
+
+                // a port that another listener holds: the host does not start, and starts once it is free
+                host.Stop();
+                host.Port = 8882;
+                using (var other = new HttpListener())
+                {
+                    other.Prefixes.Add("http://localhost:8882/scan_receiver/");
+                    other.Start();
+                    host.Start();
+                    Assert.False(host.IsRunning);
+                }
+                host.Start();
+                Assert.True(host.IsRunning);
+                Send(8882, "");
             }
             finally
             {
