@@ -1,7 +1,6 @@
-using System;
 using System.ComponentModel;
+using System.Net;
 using System.Windows;
-using System.Windows.Media.Animation;
 using H.NotifyIcon;
 
 namespace MobileScanner.Host.App.UI
@@ -42,7 +41,7 @@ namespace MobileScanner.Host.App.UI
             }
 
             int port;
-            if (!int.TryParse(PortText.Text, out port) || port <= 0 || port > 65535)
+            if (!int.TryParse(PortText.Text, out port) || port <= 0 || port > IPEndPoint.MaxPort)
             {
                 MessageBox.Show("Port must be a number from 1 to 65535!");
 
