@@ -46,7 +46,7 @@ namespace MobileScanner.Host.App
 
         private static void DrawOverlayImage(Bitmap Image)
         {
-            var logo = new Bitmap(global::MobileScanner.Host.App.Properties.Resources.Scanner);
+            var logo = new Bitmap(Resources.Scanner);
 
             if (logo != null)
             {
@@ -97,10 +97,9 @@ namespace MobileScanner.Host.App
             {
                 if (IPv4Only)
                 {
-                    var b = !ipAddress.IsIPv6LinkLocal && !ipAddress.IsIPv6Multicast &&
-                            !ipAddress.IsIPv6SiteLocal && !ipAddress.IsIPv6Teredo;
-
-                    if (b) sb.Append("," + ipAddress.ToString());
+                    if (!ipAddress.IsIPv6LinkLocal && !ipAddress.IsIPv6Multicast &&
+                        !ipAddress.IsIPv6SiteLocal && !ipAddress.IsIPv6Teredo)
+                        sb.Append("," + ipAddress.ToString());
                 }
                 else
                 {
